@@ -1,0 +1,189 @@
+using System;
+using AForge.Video.DirectShow;
+
+namespace telmeren.Hardware.Webcam.Forms
+{
+    /// <summary>
+    /// Summary description for DeviceProperties.
+    /// </summary>
+    public partial class DeviceProperties : System.Windows.Forms.Form
+    {
+        // Video source
+        VideoSourceControl _source;
+        // Video device
+        VideoCaptureDevice _device;
+        /// <summary>
+        /// Required designer variable.
+        /// </summary>
+        global::System.ComponentModel.IContainer? _components;
+
+        void CameraPropertyChanged(CameraControlProperty cameraControlProperty, int int1)
+        {
+            // Sending a value always puts the property in manual mode.
+            _device.SetCameraProperty(cameraControlProperty, int1, CameraControlFlags.Manual);
+        }
+
+        void CameraPropertyChanged(CameraControlProperty cameraControlProperty, CameraControlFlags cameraControlFlags)
+        {
+            // When only the mode changes, 0 is sent as the value together with the new flags.
+            _device.SetCameraProperty(cameraControlProperty, 0, cameraControlFlags);
+        }
+
+        void VideoPropertyChanged(VideoProcAmpProperty videoProcAmpProperty, VideoProcAmpFlags videoProcAmpFlags)
+        {
+            // When only the mode changes, 0 is sent as the value together with the new flags.
+            _device.SetVideoProperty(videoProcAmpProperty, 0, videoProcAmpFlags);
+        }
+
+        void VideoPropertyChanged(VideoProcAmpProperty videoProcAmpProperty, int int1)
+        {
+            // Sending a value always puts the property in manual mode.
+            _device.SetVideoProperty(videoProcAmpProperty, int1, VideoProcAmpFlags.Manual);
+        }
+
+        void VideoPropertySelected(VideoProcAmpProperty videoProcAmpProperty, VideoProcControl control)
+        {
+            var min = 0;
+            var opt = VideoProcAmpFlags.None;
+            // Despite its name, min receives the device's current value, which is then shown in
+            // the control.
+            _device.GetVideoProperty(videoProcAmpProperty, out min, out opt);
+            control.Value = min;
+        }
+
+        void CameraPropertySelected(CameraControlProperty cameraControlProperty, CameraControl cameraControl)
+        {
+            var min = 0;
+            var opt = CameraControlFlags.None;
+            // min receives the device's current value, not a lower bound.
+            _device.GetCameraProperty(cameraControlProperty, out min, out opt);
+            cameraControl.Value = min;
+        }
+
+        /// <summary>
+        /// Minimum and Maximum are set before Value; TrackBar throws if Value falls outside them.
+        /// </summary>
+        void SetupTrackBar(ref System.Windows.Forms.TrackBar _baseRange, int min, int max, int smallChange, int default1)
+        {
+            _baseRange.Minimum = min;
+            _baseRange.Maximum = max;
+            _baseRange.SmallChange = smallChange;
+            _baseRange.Value = default1;
+        }
+
+        /// <summary>
+        /// constructor
+        /// </summary>
+        /// <param name="source">
+        /// Camera Object
+        /// </param>
+        public DeviceProperties(VideoSourceControl source)
+        {
+            InitializeComponent();
+            _source = source;
+            // All property reads and writes in this form go to this device.
+            _device = source.Device;
+            SetCameraProps();
+            SetVideoProps();
+            // Placement runs after both groups are filled, because each group's height grows with
+            // every control added to it.
+            this._vidProperties.Top = this._camProperties.Top + this._camProperties.Height + 10;
+            // The three buttons share one row 10 pixels below the video group.
+            _defaultButton.Top = _cancelButton.Top = _okButton.Top = this._vidProperties.Top + this._vidProperties.Height + 10;
+            // The 30 extra pixels on top of the button bottom leave room for the window's title
+            // bar and border.
+            Height = this._okButton.Top + this._okButton.Height + 30;
+        }
+
+        void DefaultButtonClickHandler(object sender, EventArgs e)
+        {
+            // Matching the exact type skips the heading labels in the same group.
+            foreach (System.Windows.Forms.Control control in this._camProperties.Controls)
+                if (control.GetType() == typeof(CameraControl))
+                    ((CameraControl) control).Value = ((CameraControl) control).Default;
+            // Exposure is forced to manual through the source's settings before the video defaults
+            // are applied.
+            _source.CameraSettings.Exposure.PropertyMode = CameraSettings.Property.Mode.Manual;
+            // Set to manual 
+            foreach (System.Windows.Forms.Control control in this._vidProperties.Controls)
+                if (control.GetType() == typeof(VideoProcControl))
+                    ((VideoProcControl) control).Value = ((VideoProcControl) control).Default;
+        }
+
+        void SetVideoProps()
+        {
+            var counter = 0;
+            foreach (VideoProcAmpProperty item in Enum.GetValues(typeof(VideoProcAmpProperty)))
+            {
+                VideoProcAmpFlags flags = default;
+                var value = default(int);
+                var min = default(int);
+                var max = default(int);
+                var step = default(int);
+                var default1 = default(int);
+                flags = VideoProcAmpFlags.Manual;
+                // Only properties whose range the device reports get a control; the others are
+                // skipped without a trace.
+                if (_device.GetVideoPropertyRange(item, out min, out max, out step, out default1, out flags))
+                {
+                    var _baseRange = new VideoProcControl(item, new Range(min, max, step, default1));
+                    // This Auto state comes from the range query; the Init call below then uses
+                    // the flags read with the current value.
+                    _baseRange.Auto = ((int)flags & (int)VideoProcAmpFlags.Auto) != 0;
+                    // Rows are 3 pixels apart and start 35 pixels down, below the heading labels.
+                    // For a control 40 high the rows sit at 35, 78, 121 and so on. The counter
+                    // only advances for supported properties, so no gaps are left.
+                    _baseRange.Location = new System.Drawing.Point(3, ((_baseRange.Height + 3) * (counter++)) + 35);
+                    _device.GetVideoProperty(item, out value, out flags);
+                    _baseRange.Value = value;
+                    _baseRange.Init(((int)flags & (int)VideoProcAmpFlags.Auto) != 0);
+                    _baseRange.PropertyChanged += VideoPropertyChanged;
+                    _baseRange.Selected += VideoPropertySelected;
+                    _baseRange.AutoChanged += VideoPropertyChanged;
+                    this._vidProperties.Controls.Add(_baseRange);
+                    // The group height follows the last row added, plus a 10-pixel margin. If no
+                    // property is supported, the designer height stays.
+                    this._vidProperties.Height = _baseRange.Top + _baseRange.Height + 10;
+                }
+            }
+        }
+
+        void SetCameraProps()
+        {
+            var counter = 0;
+            foreach (CameraControlProperty cameraControlProperty in Enum.GetValues(typeof(CameraControlProperty)))
+            {
+                CameraControlFlags cameraControlFlags =
+                    CameraControlFlags.Manual;
+                var value = default(int);
+                var min = default(int);
+                var max = default(int);
+                var steppingDelta = default(int);
+                var default1 = default(int);
+                // Only properties whose range the device reports get a control; the others are
+                // skipped.
+                if (_device.GetCameraPropertyRange(cameraControlProperty, out min, out max, out steppingDelta,
+                        out default1, out cameraControlFlags))
+                {
+                    // We have values for this property
+                    var _baseRange = new CameraControl(cameraControlProperty,
+                        new Range(min, max, steppingDelta, default1));
+                    _baseRange.Auto = ((int)cameraControlFlags & (int)CameraControlFlags.Auto) != 0;
+                    // Same row formula as the video group: (height + 3) * row + 35.
+                    _baseRange.Location = new System.Drawing.Point(3, ((_baseRange.Height + 3) * (counter++)) + 35);
+                    // Go get actual value
+                    _device.GetCameraProperty(cameraControlProperty, out value, out cameraControlFlags);
+                    _baseRange.Value = value;
+                    _baseRange.Init(((int)cameraControlFlags & (int)CameraControlFlags.Auto) != 0);
+                    _baseRange.PropertyChanged += CameraPropertyChanged;
+                    _baseRange.Selected += CameraPropertySelected;
+                    _baseRange.AutoChanged += CameraPropertyChanged;
+
+                    this._camProperties.Controls.Add(_baseRange);
+                    // The group height follows the last row added, plus a 10-pixel margin.
+                    this._camProperties.Height = _baseRange.Top + _baseRange.Height + 10;
+                }
+            }
+        }
+    }
+}
