@@ -841,7 +841,7 @@ namespace telmeren.Hardware.Webcam
 
         private void cmProperties_Click(object sender, EventArgs e)
         {
-            new telmeren.Hardware.Webcam.Forms.DeviceProperties(this).Show(this.Parent);
+            new telmeren.Hardware.Webcam.Forms.DeviceProperties(this).ShowDialog(this.Parent);
         }
         private void cmProperties2_Click(object sender, EventArgs e)
         {
