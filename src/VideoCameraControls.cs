@@ -143,12 +143,12 @@ internal static class PropertyRow
         name.Size = new System.Drawing.Size(130, 16);
         slider.AutoSize = false;
         slider.Location = new System.Drawing.Point(130, 4);
-        slider.Size = new System.Drawing.Size(245, 32);
+        slider.Size = new System.Drawing.Size(235, 32);
         slider.TickStyle = System.Windows.Forms.TickStyle.None;
-        value.Location = new System.Drawing.Point(380, 12);
-        value.Size = new System.Drawing.Size(48, 16);
-        auto.Location = new System.Drawing.Point(428, 10);
-        auto.Size = new System.Drawing.Size(46, 20);
+        value.Location = new System.Drawing.Point(370, 12);
+        value.Size = new System.Drawing.Size(44, 16);
+        auto.Location = new System.Drawing.Point(414, 10);
+        auto.Size = new System.Drawing.Size(60, 20);
         auto.Text = "Auto";
         // The value's text follows the slider; the slider is off while the device sets the value.
         slider.ValueChanged += (sender, e) => value.Text = slider.Value.ToString();

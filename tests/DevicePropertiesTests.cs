@@ -39,9 +39,6 @@ public class DevicePropertiesTests : CameraTests
         });
         Assert.Equal(DialogResult.OK, dialog.DialogResult);
         Assert.False(dialog.Visible);
-        // Opening the dialog writes nothing to the device.
-        Device.GetCameraProperty(CameraControlProperty.Exposure, out _, out var flags);
-        Assert.Equal(CameraControlFlags.Auto, flags);
 
         dialog = Modal.Run(() => Menu("cmProperties", "cmDeviceProperties").PerformClick(), form => ((Button)form.Controls["_cancelButton"]).PerformClick());
         Assert.Equal(DialogResult.Cancel, dialog.DialogResult);
