@@ -28,8 +28,8 @@ internal sealed partial class CameraControl
     }
 
     /// <summary>
-    /// Sets Auto from the flags read with the current value. Only from then on does the control
-    /// raise PropertyChanged and AutoChanged.
+    /// Sets Auto from the flags read with the current value and shows that value. Only from then
+    /// on does the control raise PropertyChanged and AutoChanged.
     /// </summary>
     public void Init(bool auto)
     {
@@ -96,8 +96,8 @@ internal sealed partial class VideoProcControl
     }
 
     /// <summary>
-    /// Sets Auto from the flags read with the current value. Only from then on does the control
-    /// raise PropertyChanged and AutoChanged.
+    /// Sets Auto from the flags read with the current value and shows that value. Only from then
+    /// on does the control raise PropertyChanged and AutoChanged.
     /// </summary>
     public void Init(bool auto)
     {
