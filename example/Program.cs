@@ -23,7 +23,18 @@ static class Program
         var camera = new VideoSourceControl { Location = new Point(10, 10), AutoStart = true };
         var still = new PictureBox { Location = new Point(340, 10), Size = new Size(320, 240), SizeMode = PictureBoxSizeMode.Zoom, BorderStyle = BorderStyle.FixedSingle };
         var capture = new Button { Text = "Capture", Location = new Point(340, 260), Width = 100 };
-        capture.Click += (sender, e) => still.Image = camera.CaptureImage();
+        capture.Click += (sender, e) =>
+        {
+            // CaptureImage throws when no camera is selected or the camera does not run.
+            try
+            {
+                still.Image = camera.CaptureImage();
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message, "Capture");
+            }
+        };
 
         var scale = new VirtualScale();
         var load = new NumericUpDown { Location = new Point(10, 295), Width = 100, Maximum = 10000, DecimalPlaces = 2 };

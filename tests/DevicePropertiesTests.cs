@@ -66,6 +66,12 @@ public class DevicePropertiesTests : CameraTests
         Device.GetCameraProperty(CameraControlProperty.Zoom, out _, out flags);
         Device.GetVideoProperty(VideoProcAmpProperty.Brightness, out _, out videoFlags);
         Assert.Equal((CameraControlFlags.Auto, VideoProcAmpFlags.Auto), (flags, videoFlags));
+
+        Part<CheckBox>(zoom).Checked = false;
+        Part<CheckBox>(brightness).Checked = false;
+        Device.GetCameraProperty(CameraControlProperty.Zoom, out value, out flags);
+        Device.GetVideoProperty(VideoProcAmpProperty.Brightness, out var brightnessValue, out videoFlags);
+        Assert.Equal((250, CameraControlFlags.Manual, 90, VideoProcAmpFlags.Manual), (value, flags, brightnessValue, videoFlags));
     }
 
     [Fact]

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using AForge.Video.DirectShow;
 using telmeren.Hardware.Webcam;
@@ -73,13 +74,19 @@ public class WebcamTests : CameraTests
         Assert.Equal(["device", "settings"], events.Distinct());
         Assert.Throws<Exception>(() => _camera.DeviceNumber = 2);
 
-        var rear = _camera.DevicePath;
         _camera.DevicePath = "@device:none";
-        Assert.Equal(rear, _camera.DevicePath);
+        Assert.Equal(string.Empty, _camera.DevicePath);
+        Assert.Equal("NO DEVICE SELECTED", Description);
 
         Menu("cmDevices", "cmSource_0").PerformClick();
         Assert.Equal(0, _camera.DeviceNumber);
         Assert.StartsWith("FRONT (Device: 0)", Description);
+        _camera.DeviceNumber = -1;
+        Assert.Null(_camera.Device);
+        Assert.Equal("NO DEVICE SELECTED", Description);
+        Menu("cmDevices", "cmSource_1").PerformClick();
+        Menu("cmDevices", "Select a Video Source").PerformClick();
+        Assert.Null(_camera.Device);
     }
 
     [Fact]
@@ -104,6 +111,12 @@ public class WebcamTests : CameraTests
         _camera.Stop();
         Assert.False(_camera.Device.IsRunning);
 
+        _camera.Start();
+        var front = _camera.Device;
+        Menu("cmDevices", "cmSource_1").PerformClick();
+        Assert.False(front.IsRunning);
+        Assert.Equal("Start", start.Text);
+
         Menu("cmPreview").PerformClick();
         Assert.False(_camera.Preview);
     }
@@ -113,6 +126,8 @@ public class WebcamTests : CameraTests
     {
         _camera.DeviceNumber = 0;
         _camera.Start();
+        using (var first = _camera.CaptureImage())
+            Assert.Equal(new Size(320, 240), first.Size);
         Assert.Equal([new Size(320, 240), new Size(640, 480)], _camera.FrameSizes);
 
         _camera.FrameSize = new Size(640, 480);
@@ -155,6 +170,18 @@ public class WebcamTests : CameraTests
 
         Assert.Equal(new Size(320, 240), image.Size);
         Assert.Equal(Color.Red.ToArgb(), Argb(image, 80, 60));
+        Assert.False(_camera.Device.IsRunning);
+
+        // Another control holds the camera, so this one cannot start it.
+        using var other = new VideoSourceControl(0);
+        other.Start();
+        var capture = Task.Run(() =>
+        {
+            Assert.Throws<Exception>(() => _camera.CaptureImage());
+            _camera.Start();
+            Assert.Throws<Exception>(() => _camera.CaptureImage());
+        });
+        Assert.True(capture.Wait(6000));
         Assert.False(_camera.Device.IsRunning);
     }
 

@@ -85,6 +85,7 @@ public class WeightScaleTests
         Assert.Equal("Please enter reference weight", Modal.Message(() => Add(calibration, "")));
         Assert.Equal("Please enter reference weight", Modal.Message(() => Add(calibration, "abc")));
         Assert.Empty(Rows(calibration));
+        Assert.Equal("Please enter reference weight", Modal.Message(() => ((Button)calibration.Controls["buttonIP"]).PerformClick()));
     }
 
     [Fact]
@@ -137,13 +138,17 @@ public class WeightScaleTests
     }
 
     [Fact]
-    public void DisplayStopsAndShowsAScaleErrorOnce()
+    public void DisplayShowsAScaleErrorOnceAndGoesOnPolling()
     {
-        using var display = new Display(new TestScale(() => throw new InvalidOperationException("no signal")));
+        var broken = true;
+        using var display = new Display(new TestScale(() => broken ? throw new InvalidOperationException("no signal") : 2));
         display.Show();
 
         Assert.Equal("Error getting weight: no signal", Modal.Message(() => Modal.Pump(400)));
         Assert.Null(Modal.Message(() => Modal.Pump(600)));
+        broken = false;
+        Modal.Pump(400);
+        Assert.Equal("2.000", display.Controls["labelWeight"].Text);
     }
 
     [Fact]

@@ -149,16 +149,33 @@ namespace AForge.Video.DirectShow
             _thread.Join();
         }
 
+        /// <summary>
+        /// A camera serves one capture at a time: another device that starts on it meanwhile ends at
+        /// once, as a camera in use does.
+        /// </summary>
         void Capture()
         {
+            lock (_camera)
+            {
+                if (_camera.InUse)
+                    return;
+                _camera.InUse = true;
+            }
             var resolution = VideoResolution ?? VideoCapabilities[0];
             var count = 0;
-            do
+            try
             {
-                using (var frame = Draw(resolution.FrameSize, count++))
-                    NewFrame?.Invoke(this, new NewFrameEventArgs(frame));
+                do
+                {
+                    using (var frame = Draw(resolution.FrameSize, count++))
+                        NewFrame?.Invoke(this, new NewFrameEventArgs(frame));
+                }
+                while (!_stop.WaitOne(1000 / resolution.AverageFrameRate));
             }
-            while (!_stop.WaitOne(1000 / resolution.AverageFrameRate));
+            finally
+            {
+                _camera.InUse = false;
+            }
         }
 
         /// <summary>
@@ -280,6 +297,8 @@ namespace AForge.Video.DirectShow
         }
 
         internal string Name { get; }
+
+        internal bool InUse { get; set; }
 
         internal static IEnumerable<string> Monikers()
         {

@@ -89,15 +89,18 @@ namespace telmeren.Hardware.Webcam
 
         private void SetDevice(VideoCaptureDevice value)
         {
-            // The handler is detached from the old device first, so a replaced device can no
-            // longer push frames into this control.
+            // The handler is detached from the old device and the device is stopped first, so a
+            // replaced device can no longer push frames into this control or keep capturing.
             if (mDevice != null)
+            {
                 mDevice.NewFrame -= new AForge.Video.NewFrameEventHandler(Device_NewFrame);
+                Stop();
+            }
 
+            // A null value clears the device.
+            mDevice = value;
             if (value != null)
             {
-                // A null value leaves mDevice as it is and only detaches its frame handler.
-                mDevice = value;
                 OnConnectedDeviceChanged();
                 mDevice.NewFrame += new AForge.Video.NewFrameEventHandler(Device_NewFrame);
                 mVideoCapabilities = mDevice.VideoCapabilities;
@@ -274,7 +277,6 @@ namespace telmeren.Hardware.Webcam
                 if (value >= 0 && DeviceNumber != value)
                 {
                     SetDevice(new VideoCaptureDevice(VideoDevices[value].MonikerString));
-                    OnConnectedDeviceChanged();
                     // AutoStart applies only to selection by DeviceNumber. DevicePath and the
                     // context menu do not start the device.
                     if (AutoStart)
@@ -433,13 +435,13 @@ namespace telmeren.Hardware.Webcam
                 try
                 {
                     SetDevice(new VideoCaptureDevice(value));
-                    OnConnectedDeviceChanged();
                     UpdateDescription();
                     UpdateContextMenu();
                 }
                 catch (Exception ex)
                 {
                     _logger.Warn(ex, "Invalid Device Path");
+                    UpdateDescription();
                 }
             }
         }
@@ -619,6 +621,7 @@ namespace telmeren.Hardware.Webcam
         {
             VideoSourceControl vsc = new VideoSourceControl();
             FilterInfoCollection f = vsc.VideoDevices;
+            vsc.Dispose();
             System.Collections.Generic.List<Device> d = new System.Collections.Generic.List<Device>();
             // Numbers here start at 1, while DeviceNumber and the context menu are zero based.
             int i = 1;
@@ -641,6 +644,7 @@ namespace telmeren.Hardware.Webcam
         {
             VideoSourceControl vsc = new VideoSourceControl();
             FilterInfoCollection f = vsc.VideoDevices;
+            vsc.Dispose();
             string[] d = new string[f.Count];
             for (int i = 0; i < d.Length; i++)
             {
@@ -686,25 +690,40 @@ namespace telmeren.Hardware.Webcam
             _logger.Trace(Name + ".CaptureImage");
             System.Drawing.Bitmap result;
             bool stopAfterSnapshot = false;
-            // When the device is idle it is started just for this capture. The code waits until it
-            // reports running and then one more second so that at least one frame has arrived, and
-            // stops it again afterwards.
+            // When the device is idle it is started just for this capture. The code waits up to two
+            // seconds until it reports running and then one more second, and stops it again
+            // afterwards. A device that fails to start, for example one already in use, never
+            // reports running.
             if (mvStatus != eStatus.Running)
             {
                 _logger.Warn("Starting device to take image");
                 stopAfterSnapshot = true;
                 Start();
-                while (Device.IsRunning == false)
+                for (int waited = 0; Device.IsRunning == false; waited++)
                 {
+                    if (waited == 20)
+                    {
+                        Stop();
+                        throw new Exception("The device did not start.");
+                    }
                     System.Threading.Thread.Sleep(100);
                 }
                 System.Threading.Thread.Sleep(1000);
             }
 
+            // Device_NewFrame clears the request once it has stored the next frame, so a current
+            // frame exists below.
+            mvSnapShotRequest = true;
             while (mvSnapShotRequest)
             {
                 _logger.Trace(base.Name + "CaptureImage mvSnapShotRequest: " + mvSnapShotRequest.ToString());
                 _logger.Trace("CaptureImage Waiting for new frame");
+                // A device that has stopped, or failed to start, delivers no frame.
+                if (Device.IsRunning == false)
+                {
+                    Stop();
+                    throw new Exception("The device is not running.");
+                }
                 System.Threading.Thread.Sleep(100);
             }
 
@@ -877,6 +896,8 @@ namespace telmeren.Hardware.Webcam
             {
                 if (components != null)
                     components.Dispose();
+                if (mvCurrentFrame != null)
+                    mvCurrentFrame.Dispose();
             }
             base.Dispose(disposing);
         }

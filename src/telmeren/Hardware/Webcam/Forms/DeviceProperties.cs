@@ -25,14 +25,16 @@ namespace telmeren.Hardware.Webcam.Forms
 
         void CameraPropertyChanged(CameraControlProperty cameraControlProperty, CameraControlFlags cameraControlFlags)
         {
-            // When only the mode changes, 0 is sent as the value together with the new flags.
-            _device.SetCameraProperty(cameraControlProperty, 0, cameraControlFlags);
+            // When only the mode changes, the current value is sent again together with the new flags.
+            _device.GetCameraProperty(cameraControlProperty, out var value, out _);
+            _device.SetCameraProperty(cameraControlProperty, value, cameraControlFlags);
         }
 
         void VideoPropertyChanged(VideoProcAmpProperty videoProcAmpProperty, VideoProcAmpFlags videoProcAmpFlags)
         {
-            // When only the mode changes, 0 is sent as the value together with the new flags.
-            _device.SetVideoProperty(videoProcAmpProperty, 0, videoProcAmpFlags);
+            // When only the mode changes, the current value is sent again together with the new flags.
+            _device.GetVideoProperty(videoProcAmpProperty, out var value, out _);
+            _device.SetVideoProperty(videoProcAmpProperty, value, videoProcAmpFlags);
         }
 
         void VideoPropertyChanged(VideoProcAmpProperty videoProcAmpProperty, int int1)

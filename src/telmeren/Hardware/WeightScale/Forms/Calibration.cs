@@ -195,7 +195,13 @@ public class Calibration : Form
   private void buttonIP_Click(object sender, EventArgs e)
   {
     // Steps the entered weight up by 10.35 each click.
-    textBoxWeight.Text = (double.Parse(textBoxWeight.Text) + 10.35).ToString();
+    if (!double.TryParse(textBoxWeight.Text, out var weight))
+    {
+      MessageBox.Show("Please enter reference weight");
+      return;
+    }
+
+    textBoxWeight.Text = (weight + 10.35).ToString();
   }
 
   protected override void Dispose(bool disposing)

@@ -8,6 +8,7 @@ namespace telmeren.Hardware.WeightScale.Forms;
 public class Display : Form
 {
   private WeightScale currscale;
+  private bool failing;
   private IContainer components;
   private Timer timer;
   private Label labelWeight;
@@ -26,13 +27,20 @@ public class Display : Form
     try
     {
       labelWeight.Text = currscale.GetWeight().ToString("F3");
+      failing = false;
     }
     catch (Exception ex)
     {
-      // The timer is stopped before the message box opens. The box keeps pumping messages, so
+      // An error that goes on is shown once, and polling goes on so the weight returns with the
+      // scale.
+      if (failing)
+        return;
+      failing = true;
+      // The timer is stopped while the message box is open. The box keeps pumping messages, so
       // ticks would otherwise keep failing and stack up more dialogs.
       timer.Stop();
       MessageBox.Show("Error getting weight: " + ex.Message);
+      timer.Start();
     }
   }
 
