@@ -15,12 +15,12 @@ namespace telmeren.Hardware.Webcam.Forms
         /// <summary>
         /// Required designer variable.
         /// </summary>
-        global::System.ComponentModel.IContainer? _components;
+        global::System.ComponentModel.IContainer _components;
 
-        void CameraPropertyChanged(CameraControlProperty cameraControlProperty, int int1)
+        void CameraPropertyChanged(CameraControlProperty cameraControlProperty, int value)
         {
             // Sending a value always puts the property in manual mode.
-            _device.SetCameraProperty(cameraControlProperty, int1, CameraControlFlags.Manual);
+            _device.SetCameraProperty(cameraControlProperty, value, CameraControlFlags.Manual);
         }
 
         void CameraPropertyChanged(CameraControlProperty cameraControlProperty, CameraControlFlags cameraControlFlags)
@@ -37,40 +37,34 @@ namespace telmeren.Hardware.Webcam.Forms
             _device.SetVideoProperty(videoProcAmpProperty, value, videoProcAmpFlags);
         }
 
-        void VideoPropertyChanged(VideoProcAmpProperty videoProcAmpProperty, int int1)
+        void VideoPropertyChanged(VideoProcAmpProperty videoProcAmpProperty, int value)
         {
             // Sending a value always puts the property in manual mode.
-            _device.SetVideoProperty(videoProcAmpProperty, int1, VideoProcAmpFlags.Manual);
+            _device.SetVideoProperty(videoProcAmpProperty, value, VideoProcAmpFlags.Manual);
         }
 
         void VideoPropertySelected(VideoProcAmpProperty videoProcAmpProperty, VideoProcControl control)
         {
-            var min = 0;
-            var opt = VideoProcAmpFlags.None;
-            // Despite its name, min receives the device's current value, which is then shown in
-            // the control.
-            _device.GetVideoProperty(videoProcAmpProperty, out min, out opt);
-            control.Value = min;
+            // The device's current value is shown in the control.
+            _device.GetVideoProperty(videoProcAmpProperty, out var value, out _);
+            control.Value = value;
         }
 
         void CameraPropertySelected(CameraControlProperty cameraControlProperty, CameraControl cameraControl)
         {
-            var min = 0;
-            var opt = CameraControlFlags.None;
-            // min receives the device's current value, not a lower bound.
-            _device.GetCameraProperty(cameraControlProperty, out min, out opt);
-            cameraControl.Value = min;
+            _device.GetCameraProperty(cameraControlProperty, out var value, out _);
+            cameraControl.Value = value;
         }
 
         /// <summary>
         /// Minimum and Maximum are set before Value; TrackBar throws if Value falls outside them.
         /// </summary>
-        void SetupTrackBar(ref System.Windows.Forms.TrackBar _baseRange, int min, int max, int smallChange, int default1)
+        void SetupTrackBar(ref System.Windows.Forms.TrackBar trackBar, int min, int max, int smallChange, int defaultValue)
         {
-            _baseRange.Minimum = min;
-            _baseRange.Maximum = max;
-            _baseRange.SmallChange = smallChange;
-            _baseRange.Value = default1;
+            trackBar.Minimum = min;
+            trackBar.Maximum = max;
+            trackBar.SmallChange = smallChange;
+            trackBar.Value = defaultValue;
         }
 
         /// <summary>
@@ -117,35 +111,28 @@ namespace telmeren.Hardware.Webcam.Forms
             var counter = 0;
             foreach (VideoProcAmpProperty item in Enum.GetValues(typeof(VideoProcAmpProperty)))
             {
-                VideoProcAmpFlags flags = default;
-                var value = default(int);
-                var min = default(int);
-                var max = default(int);
-                var step = default(int);
-                var default1 = default(int);
-                flags = VideoProcAmpFlags.Manual;
                 // Only properties whose range the device reports get a control; the others are
                 // skipped without a trace.
-                if (_device.GetVideoPropertyRange(item, out min, out max, out step, out default1, out flags))
+                if (_device.GetVideoPropertyRange(item, out var min, out var max, out var step, out var defaultValue, out var flags))
                 {
-                    var _baseRange = new VideoProcControl(item, new Range(min, max, step, default1));
+                    var row = new VideoProcControl(item, new Range(min, max, step, defaultValue));
                     // This Auto state comes from the range query; the Init call below then uses
                     // the flags read with the current value.
-                    _baseRange.Auto = ((int)flags & (int)VideoProcAmpFlags.Auto) != 0;
+                    row.Auto = (flags & VideoProcAmpFlags.Auto) != 0;
                     // Rows are 3 pixels apart and start 35 pixels down, below the heading labels.
                     // For a control 40 high the rows sit at 35, 78, 121 and so on. The counter
                     // only advances for supported properties, so no gaps are left.
-                    _baseRange.Location = new System.Drawing.Point(3, ((_baseRange.Height + 3) * (counter++)) + 35);
-                    _device.GetVideoProperty(item, out value, out flags);
-                    _baseRange.Value = value;
-                    _baseRange.Init(((int)flags & (int)VideoProcAmpFlags.Auto) != 0);
-                    _baseRange.PropertyChanged += VideoPropertyChanged;
-                    _baseRange.Selected += VideoPropertySelected;
-                    _baseRange.AutoChanged += VideoPropertyChanged;
-                    this._vidProperties.Controls.Add(_baseRange);
+                    row.Location = new System.Drawing.Point(3, ((row.Height + 3) * (counter++)) + 35);
+                    _device.GetVideoProperty(item, out var value, out flags);
+                    row.Value = value;
+                    row.Init((flags & VideoProcAmpFlags.Auto) != 0);
+                    row.PropertyChanged += VideoPropertyChanged;
+                    row.Selected += VideoPropertySelected;
+                    row.AutoChanged += VideoPropertyChanged;
+                    this._vidProperties.Controls.Add(row);
                     // The group height follows the last row added, plus a 10-pixel margin. If no
                     // property is supported, the designer height stays.
-                    this._vidProperties.Height = _baseRange.Top + _baseRange.Height + 10;
+                    this._vidProperties.Height = row.Top + row.Height + 10;
                 }
             }
         }
@@ -155,35 +142,28 @@ namespace telmeren.Hardware.Webcam.Forms
             var counter = 0;
             foreach (CameraControlProperty cameraControlProperty in Enum.GetValues(typeof(CameraControlProperty)))
             {
-                CameraControlFlags cameraControlFlags =
-                    CameraControlFlags.Manual;
-                var value = default(int);
-                var min = default(int);
-                var max = default(int);
-                var steppingDelta = default(int);
-                var default1 = default(int);
                 // Only properties whose range the device reports get a control; the others are
                 // skipped.
-                if (_device.GetCameraPropertyRange(cameraControlProperty, out min, out max, out steppingDelta,
-                        out default1, out cameraControlFlags))
+                if (_device.GetCameraPropertyRange(cameraControlProperty, out var min, out var max, out var steppingDelta,
+                        out var defaultValue, out var cameraControlFlags))
                 {
                     // We have values for this property
-                    var _baseRange = new CameraControl(cameraControlProperty,
-                        new Range(min, max, steppingDelta, default1));
-                    _baseRange.Auto = ((int)cameraControlFlags & (int)CameraControlFlags.Auto) != 0;
+                    var row = new CameraControl(cameraControlProperty,
+                        new Range(min, max, steppingDelta, defaultValue));
+                    row.Auto = (cameraControlFlags & CameraControlFlags.Auto) != 0;
                     // Same row formula as the video group: (height + 3) * row + 35.
-                    _baseRange.Location = new System.Drawing.Point(3, ((_baseRange.Height + 3) * (counter++)) + 35);
+                    row.Location = new System.Drawing.Point(3, ((row.Height + 3) * (counter++)) + 35);
                     // Go get actual value
-                    _device.GetCameraProperty(cameraControlProperty, out value, out cameraControlFlags);
-                    _baseRange.Value = value;
-                    _baseRange.Init(((int)cameraControlFlags & (int)CameraControlFlags.Auto) != 0);
-                    _baseRange.PropertyChanged += CameraPropertyChanged;
-                    _baseRange.Selected += CameraPropertySelected;
-                    _baseRange.AutoChanged += CameraPropertyChanged;
+                    _device.GetCameraProperty(cameraControlProperty, out var value, out cameraControlFlags);
+                    row.Value = value;
+                    row.Init((cameraControlFlags & CameraControlFlags.Auto) != 0);
+                    row.PropertyChanged += CameraPropertyChanged;
+                    row.Selected += CameraPropertySelected;
+                    row.AutoChanged += CameraPropertyChanged;
 
-                    this._camProperties.Controls.Add(_baseRange);
+                    this._camProperties.Controls.Add(row);
                     // The group height follows the last row added, plus a 10-pixel margin.
-                    this._camProperties.Height = _baseRange.Top + _baseRange.Height + 10;
+                    this._camProperties.Height = row.Top + row.Height + 10;
                 }
             }
         }
