@@ -3,11 +3,11 @@ namespace telmeren.Hardware.Webcam.Forms;
 partial class DeviceProperties
 {
     global::System.Windows.Forms.GroupBox _camProperties;
-    global::System.Windows.Forms.Label _minRange;
-    global::System.Windows.Forms.Label _maxRange;
+    global::System.Windows.Forms.Label _camMinimumLabel;
+    global::System.Windows.Forms.Label _camDefaultLabel;
     global::System.Windows.Forms.GroupBox _vidProperties;
-    global::System.Windows.Forms.Label _maxRange2;
-    global::System.Windows.Forms.Label _minRange2;
+    global::System.Windows.Forms.Label _vidMinimumLabel;
+    global::System.Windows.Forms.Label _vidDefaultLabel;
     global::System.Windows.Forms.Button _defaultButton;
     global::System.Windows.Forms.Button _okButton;
     global::System.Windows.Forms.Button _cancelButton;
@@ -32,11 +32,11 @@ partial class DeviceProperties
     void InitializeComponent()
     {
         _camProperties = new global::System.Windows.Forms.GroupBox();
-        _minRange = new global::System.Windows.Forms.Label();
-        _maxRange = new global::System.Windows.Forms.Label();
+        _camMinimumLabel = new global::System.Windows.Forms.Label();
+        _camDefaultLabel = new global::System.Windows.Forms.Label();
         _vidProperties = new global::System.Windows.Forms.GroupBox();
-        _maxRange2 = new global::System.Windows.Forms.Label();
-        _minRange2 = new global::System.Windows.Forms.Label();
+        _vidMinimumLabel = new global::System.Windows.Forms.Label();
+        _vidDefaultLabel = new global::System.Windows.Forms.Label();
         _defaultButton = new global::System.Windows.Forms.Button();
         _okButton = new global::System.Windows.Forms.Button();
         _cancelButton = new global::System.Windows.Forms.Button();
@@ -47,8 +47,8 @@ partial class DeviceProperties
         // _camProperties
         // 
         _camProperties.AutoSizeMode = global::System.Windows.Forms.AutoSizeMode.GrowAndShrink;
-        _camProperties.Controls.Add(_minRange);
-        _camProperties.Controls.Add(_maxRange);
+        _camProperties.Controls.Add(_camMinimumLabel);
+        _camProperties.Controls.Add(_camDefaultLabel);
         _camProperties.Font = new global::System.Drawing.Font("Segoe UI", 9F, global::System.Drawing.FontStyle.Bold,
             global::System.Drawing.GraphicsUnit.Point, ((byte) (0)));
         _camProperties.Location = new global::System.Drawing.Point(12, 13);
@@ -58,29 +58,29 @@ partial class DeviceProperties
         _camProperties.TabStop = false;
         _camProperties.Text = "Camera Control Properties";
         // 
-        // _minRange
+        // _camMinimumLabel
         // 
-        _minRange.AutoSize = true;
-        _minRange.Location = new global::System.Drawing.Point(386, 18);
-        _minRange.Name = "_minRange";
-        _minRange.Size = new global::System.Drawing.Size(42, 14);
-        _minRange.TabIndex = 0;
-        _minRange.Text = "Minimum";
+        _camMinimumLabel.AutoSize = true;
+        _camMinimumLabel.Location = new global::System.Drawing.Point(386, 18);
+        _camMinimumLabel.Name = "_camMinimumLabel";
+        _camMinimumLabel.Size = new global::System.Drawing.Size(42, 14);
+        _camMinimumLabel.TabIndex = 0;
+        _camMinimumLabel.Text = "Minimum";
         // 
-        // _maxRange
+        // _camDefaultLabel
         // 
-        _maxRange.AutoSize = true;
-        _maxRange.Location = new global::System.Drawing.Point(439, 18);
-        _maxRange.Name = "_maxRange";
-        _maxRange.Size = new global::System.Drawing.Size(35, 14);
-        _maxRange.TabIndex = 0;
-        _maxRange.Text = "Default";
+        _camDefaultLabel.AutoSize = true;
+        _camDefaultLabel.Location = new global::System.Drawing.Point(439, 18);
+        _camDefaultLabel.Name = "_camDefaultLabel";
+        _camDefaultLabel.Size = new global::System.Drawing.Size(35, 14);
+        _camDefaultLabel.TabIndex = 0;
+        _camDefaultLabel.Text = "Default";
         // 
         // _vidProperties
         // 
         _vidProperties.AutoSizeMode = global::System.Windows.Forms.AutoSizeMode.GrowAndShrink;
-        _vidProperties.Controls.Add(_maxRange2);
-        _vidProperties.Controls.Add(_minRange2);
+        _vidProperties.Controls.Add(_vidMinimumLabel);
+        _vidProperties.Controls.Add(_vidDefaultLabel);
         _vidProperties.Font = new global::System.Drawing.Font("Segoe UI", 9F, global::System.Drawing.FontStyle.Bold,
             global::System.Drawing.GraphicsUnit.Point, ((byte) (0)));
         _vidProperties.Location = new global::System.Drawing.Point(12, 56);
@@ -90,23 +90,23 @@ partial class DeviceProperties
         _vidProperties.TabStop = false;
         _vidProperties.Text = "Video properties";
         // 
-        // _maxRange2
+        // _vidMinimumLabel
         // 
-        _maxRange2.AutoSize = true;
-        _maxRange2.Location = new global::System.Drawing.Point(386, 18);
-        _maxRange2.Name = "_maxRange2";
-        _maxRange2.Size = new global::System.Drawing.Size(42, 14);
-        _maxRange2.TabIndex = 22;
-        _maxRange2.Text = "Minimum";
+        _vidMinimumLabel.AutoSize = true;
+        _vidMinimumLabel.Location = new global::System.Drawing.Point(386, 18);
+        _vidMinimumLabel.Name = "_vidMinimumLabel";
+        _vidMinimumLabel.Size = new global::System.Drawing.Size(42, 14);
+        _vidMinimumLabel.TabIndex = 22;
+        _vidMinimumLabel.Text = "Minimum";
         // 
-        // _minRange2
+        // _vidDefaultLabel
         // 
-        _minRange2.AutoSize = true;
-        _minRange2.Location = new global::System.Drawing.Point(439, 18);
-        _minRange2.Name = "_minRange2";
-        _minRange2.Size = new global::System.Drawing.Size(35, 14);
-        _minRange2.TabIndex = 21;
-        _minRange2.Text = "Default";
+        _vidDefaultLabel.AutoSize = true;
+        _vidDefaultLabel.Location = new global::System.Drawing.Point(439, 18);
+        _vidDefaultLabel.Name = "_vidDefaultLabel";
+        _vidDefaultLabel.Size = new global::System.Drawing.Size(35, 14);
+        _vidDefaultLabel.TabIndex = 21;
+        _vidDefaultLabel.Text = "Default";
         // 
         // _defaultButton
         // 
