@@ -34,7 +34,7 @@ internal sealed partial class CameraControl
     public void Init(bool auto)
     {
         Auto = auto;
-        _textboxValue.Text = Value.ToString();
+        _labelValue.Text = Value.ToString();
         _initialized = true;
     }
 
@@ -44,9 +44,9 @@ internal sealed partial class CameraControl
         _resetTimer = new System.Windows.Forms.Timer(_components);
         _checkboxAuto = new System.Windows.Forms.CheckBox();
         _trackbarRange = new System.Windows.Forms.TrackBar();
-        _textboxValue = new System.Windows.Forms.Label();
+        _labelValue = new System.Windows.Forms.Label();
         _label = new System.Windows.Forms.Label();
-        PropertyRow.Build(this, _label, _trackbarRange, _textboxValue, _checkboxAuto);
+        PropertyRow.Build(this, _label, _trackbarRange, _labelValue, _checkboxAuto);
         _trackbarRange.ValueChanged += (sender, e) =>
         {
             if (_initialized)
@@ -102,7 +102,7 @@ internal sealed partial class VideoProcControl
     public void Init(bool auto)
     {
         Auto = auto;
-        _textboxValue.Text = Value.ToString();
+        _labelValue.Text = Value.ToString();
         _initialized = true;
     }
 
@@ -112,9 +112,9 @@ internal sealed partial class VideoProcControl
         _resetTimer = new System.Windows.Forms.Timer(_components);
         _checkboxAuto = new System.Windows.Forms.CheckBox();
         _trackbarRange = new System.Windows.Forms.TrackBar();
-        _textboxValue = new System.Windows.Forms.Label();
+        _labelValue = new System.Windows.Forms.Label();
         _labelProperty = new System.Windows.Forms.Label();
-        PropertyRow.Build(this, _labelProperty, _trackbarRange, _textboxValue, _checkboxAuto);
+        PropertyRow.Build(this, _labelProperty, _trackbarRange, _labelValue, _checkboxAuto);
         _trackbarRange.ValueChanged += (sender, e) =>
         {
             if (_initialized)

@@ -28,7 +28,7 @@ internal sealed partial class CameraControl : System.Windows.Forms.UserControl
 
     System.Windows.Forms.TrackBar _trackbarRange;
 
-    System.Windows.Forms.Label _textboxValue;
+    System.Windows.Forms.Label _labelValue;
 
     System.Windows.Forms.Label _label;
 
@@ -93,7 +93,7 @@ internal sealed partial class VideoProcControl : System.Windows.Forms.UserContro
 
     System.Windows.Forms.TrackBar _trackbarRange;
 
-    System.Windows.Forms.Label _textboxValue;
+    System.Windows.Forms.Label _labelValue;
 
     System.Windows.Forms.Label _labelProperty;
 
@@ -113,10 +113,10 @@ internal sealed partial class VideoProcControl : System.Windows.Forms.UserContro
     /// Value is assigned only after Minimum and Maximum are set, for the same TrackBar range
     /// reason.
     /// </summary>
-    internal VideoProcControl(VideoProcAmpProperty vid, telmeren.Hardware.Webcam.Range range)
+    internal VideoProcControl(VideoProcAmpProperty videoProcAmpProperty, telmeren.Hardware.Webcam.Range range)
     {
         InitializeComponent();
-        Property = vid;
+        Property = videoProcAmpProperty;
 
         _trackbarRange.Minimum = range.Min;
         _trackbarRange.Maximum = range.Max;
