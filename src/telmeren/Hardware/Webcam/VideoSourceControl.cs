@@ -336,10 +336,10 @@ namespace telmeren.Hardware.Webcam
                         // the lowest average frame rate is chosen. For example, 640x480 at 30 and
                         // at 15 fps selects 15.
                         int iMinFrameIdx = 0;
-                        for (int iTrak = 1; iTrak < s.Count; iTrak++)
+                        for (int i = 1; i < s.Count; i++)
                         {
-                            if (s[iTrak].AverageFrameRate < s[iMinFrameIdx].AverageFrameRate)
-                                iMinFrameIdx = iTrak;
+                            if (s[i].AverageFrameRate < s[iMinFrameIdx].AverageFrameRate)
+                                iMinFrameIdx = i;
                         }
 
                         Device.VideoResolution = s[iMinFrameIdx];
@@ -413,7 +413,7 @@ namespace telmeren.Hardware.Webcam
         }
 
         /// <summary>
-        /// Returns the Monkier String for the currently selected device.
+        /// Returns the Moniker String for the currently selected device.
         /// </summary>        
         [System.ComponentModel.Browsable(false)]
         public string DevicePath
@@ -516,7 +516,7 @@ namespace telmeren.Hardware.Webcam
                 // RotateNoneFlipNone shows as "0FLIP0".
                 lblDescription.Text = (this.DeviceName.ToUpper() +
                     " (Device: " + this.DeviceNumber.ToString() + ")\nSize: " + this.FrameSize.ToString().ToUpper() + ", Flip: " +
-                    System.Enum.GetName(typeof(RotateFlipType), mvRotateFlip).ToString().ToUpper().Replace("ROTATE", "")
+                    System.Enum.GetName(typeof(RotateFlipType), mvRotateFlip).ToUpper().Replace("ROTATE", "")
                     .Replace("NONE", "0")
                     );
             }
@@ -616,7 +616,7 @@ namespace telmeren.Hardware.Webcam
         /// <summary>
         /// Returns a list of the Connected Video Devices.
         /// </summary>
-        /// <returns>Devce Array</returns>
+        /// <returns>Device Array</returns>
         public static Device[] ListDevices()
         {
             VideoSourceControl vsc = new VideoSourceControl();
@@ -808,10 +808,10 @@ namespace telmeren.Hardware.Webcam
             for (int i = 0; i < o.Length; i++)
             {
                 ToolStripMenuItem tItem = new ToolStripMenuItem(o[i]);
-                // The item text is the exact enum name because cmRorate_Click parses it back with
+                // The item text is the exact enum name because cmRotate_Click parses it back with
                 // Enum.Parse.
                 tItem.Tag = o[i];
-                tItem.Click += new EventHandler(cmRorate_Click);
+                tItem.Click += new EventHandler(cmRotate_Click);
                 if (o[i] == Enum.GetName(typeof(RotateFlipType), mvRotateFlip))
                 {
                     tItem.Checked = true;
@@ -833,7 +833,7 @@ namespace telmeren.Hardware.Webcam
         {
             FrameSize = (Size)((ToolStripMenuItem)sender).Tag;
         }
-        private void cmRorate_Click(object sender, EventArgs e)
+        private void cmRotate_Click(object sender, EventArgs e)
         {
             RotateFlip = (System.Drawing.RotateFlipType)System.Enum.Parse(typeof(RotateFlipType), ((ToolStripMenuItem)sender).Text);
         }
