@@ -132,14 +132,13 @@ public class Calibration : Form
         // 30 give gain 10 and offset 0.
         LinearFit.Fit(readings.ToArray(), weights.ToArray(), ref gain, ref offset);
 
-        var xData = weights.ToArray();
-        var yData = readings.ToArray();
-        var yFit = new double[xData.Length];
+        var yData = weights.ToArray();
+        var yFit = new double[yData.Length];
 
-        for (var i = 0; i < (xData.Length); i++)
-          yFit[i] = gain * yData[i] + offset;
+        for (var i = 0; i < yData.Length; i++)
+          yFit[i] = gain * readings[i] + offset;
 
-        LinearFit.GoodnessOfFit(xData, yFit, out var rSquared, out var adjRSq, out var chi2);
+        LinearFit.GoodnessOfFit(yData, yFit, out var rSquared, out var adjRSq, out var chi2);
 
         labelStatus.Text = "Calibration: Gain:" + gain.ToString("F3") + " Offset:" + offset.ToString("F3") + " fit:" + adjRSq.ToString("F3") + " err:" + chi2.ToString("F3");
 
