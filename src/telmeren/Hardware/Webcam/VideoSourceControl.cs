@@ -29,7 +29,7 @@ namespace telmeren.Hardware.Webcam
         private Size mSize = new Size(320, 240);
 
         private bool mAutoSizeControl = false;
-        private bool mvEnabled = true;
+        private bool mvPreview = true;
         private bool mvAutoStart = false;
         private bool mvShowContextMenu = true;
         private eStatus mvStatus = eStatus.Stopped;
@@ -138,12 +138,12 @@ namespace telmeren.Hardware.Webcam
         [DefaultValue(true)]
         public bool Preview
         {
-            get { return mvEnabled; }
+            get { return mvPreview; }
             set
             {
-                if (mvEnabled != value)
+                if (mvPreview != value)
                 {
-                    mvEnabled = value;
+                    mvPreview = value;
                     UpdateDescription();
                 }
             }
@@ -819,7 +819,7 @@ namespace telmeren.Hardware.Webcam
                 cmRotate.DropDown.Items.Add(tItem);
             }
 
-            cmPreview.Checked = mvEnabled;
+            cmPreview.Checked = mvPreview;
 
             // Start is enabled only when the connected device is found in the cached device list.
             cmStart.Enabled = (this.DeviceNumber >= 0);
